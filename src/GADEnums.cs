@@ -1,0 +1,19 @@
+public enum GADBannerSize
+{
+	/// <summary>
+	/// Values start at 1, so default(GADBannerSize), which is 0, names no size.
+	/// </summary>
+	BANNER = 1,
+	SMART_BANNER = 2,
+	FULL_BANNER = 3,
+	LEADERBOARD = 4,
+	MEDIUM_RECTANGLE = 5,
+}
+
+public enum GADInAppResolution
+{
+	RESOLUTION_SUCCESS = 0,
+	RESOLUTION_FAILURE = 1,
+	RESOLUTION_INVALID_PRODUCT = 2,
+	RESOLUTION_CANCELLED = 3,
+}
