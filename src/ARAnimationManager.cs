@@ -73,9 +73,8 @@ public class ARAnimationManager : Manager
 		
 		if (aCharacterType == ECharacterType.ALL) 
 		{
-			// Picks one of the first three enum values, which assumes those are real characters
-			// that index into mTextureName.
-			aCharacterType = (ECharacterType)Random.Range(0, 3);
+			// Picks one of the four characters, which index into mTextureName.
+			aCharacterType = (ECharacterType)Random.Range(0, 4);
 		}
 		
 		int index = (int)aCharacterType;

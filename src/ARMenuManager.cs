@@ -72,7 +72,7 @@ public class ARMenuManager : Manager
 
 		if (mARAnimationManager.IsOpen()) 
 		{
-			StopARAnimation();
+			mARAnimationManager.Close();
 		}
 		else 
 		{

@@ -39,9 +39,6 @@ public class ConnectionPopoverManager : Manager
 	
 	public void OnBtnLoginClick()
 	{		
-		// The password is taken from the input; OnInputPasswordChange also keeps mPassword in step
-		// with the field through Util.ChangePassword.
-		mPassword = mInputPassword.value;
 		StartCoroutine(Login());
 	}
 	

@@ -16,7 +16,7 @@ public class NetworkManager : MonoBehaviour {
 	#region Constants
 
 			// Prod server
-	private const string BASE_URL					= "https://app-server.example";
+	private static readonly string BASE_URL			= Environment.GetEnvironmentVariable ("APP_SERVER_URL") ?? "https://app-server.example";
 
 			// Dev server
 	private const string BASE_URL_DEV				= "https://app-server-dev.example";

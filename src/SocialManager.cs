@@ -207,7 +207,7 @@ public class SocialManager : MonoBehaviour
 		InstaErrorCode aCode = (InstaErrorCode)code;
 		Debug.Log("Social - Instagram post fail!: " + aCode.ToString());
 		
-		if (aCode == InstaErrorCode.INSTAGRAM_NOT_INSTALLED) 
+		if (aCode == InstaErrorCode.NO_APPLICATION_INSTALLED) 
 		{
 			UIManager.Instance.ShowPopup(LocalizationManager.GetString(EString.str_social_post_fail), LocalizationManager.GetString(EString.str_social_post_fail_instagram_install), LocalizationManager.GetString(EString.str_ok), null);
 		}
