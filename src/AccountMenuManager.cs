@@ -129,11 +129,11 @@ public class AccountMenuManager : Manager
 				mInputFirstName.value = UserManager.Instance.UserData.FirstName;
 				mInputLastName.value = UserManager.Instance.UserData.LastName;
 				mInputEmail.value = UserManager.Instance.UserData.Email;
-				mGender = UserManager.Instance.UserData.Gender;
 				// Gender must be non-null here; any value other than "F" or "M" leaves both
-				// toggles off.
-				mToggleFemale.value = (mGender.CompareTo("F") == 0) ? true : false;
-				mToggleMale.value = (mGender.CompareTo("M") == 0) ? true : false;
+				// toggles off. mGender is set after the toggles, whose changes overwrite it.
+				mToggleFemale.value = (UserManager.Instance.UserData.Gender.CompareTo("F") == 0) ? true : false;
+				mToggleMale.value = (UserManager.Instance.UserData.Gender.CompareTo("M") == 0) ? true : false;
+				mGender = UserManager.Instance.UserData.Gender;
 				mInputStreet.value = UserManager.Instance.UserData.Address;
 				mInputCity.value = UserManager.Instance.UserData.City;
 				mInputPostalCode.value = UserManager.Instance.UserData.PostalCode;

@@ -78,6 +78,23 @@ public class RuleTests
 	}
 
 	[Fact]
+	public void AccountShowsAndKeepsEachUsersOwnGender()
+	{
+		TestApp.Login("bob@example.com", "bluesky");
+		TestApp.Run("click Settings", "click Account", "click Back");
+		TestApp.Login("alice@example.com", "sunflower");
+		TestApp.Run("click Settings", "click Account", "click Confirm");
+		Assert.Equal("F", (string)TestApp.Server.FindUser("alice@example.com")["profile"]["gender"]);
+
+		TestApp.Login("bob@example.com", "bluesky");
+		string view = TestApp.Run("click Settings", "click Account", "click Confirm");
+
+		Assert.Equal("M", (string)TestApp.Server.FindUser("bob@example.com")["profile"]["gender"]);
+		Assert.Contains("mToggleMale: (x)", view);
+		Assert.Contains("mToggleFemale: ( )", view);
+	}
+
+	[Fact]
 	public void DebugCreationWithATakenEmailFails()
 	{
 		string view = TestApp.Start("click Debug", "click Creation", "type Email bob@example.com", "click CreateUser");
