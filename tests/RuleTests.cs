@@ -85,6 +85,8 @@ public class RuleTests
 		TestApp.Login("alice@example.com", "sunflower");
 		TestApp.Run("click Settings", "click Account", "click Confirm");
 		Assert.Equal("F", (string)TestApp.Server.FindUser("alice@example.com")["profile"]["gender"]);
+		TestApp.Login("alice@example.com", "sunflower");
+		Assert.Contains("mToggleFemale: (x)", TestApp.Run("click Settings", "click Account"));
 
 		TestApp.Login("bob@example.com", "bluesky");
 		string view = TestApp.Run("click Settings", "click Account", "click Confirm");
