@@ -369,7 +369,7 @@ public class NetworkManager : MonoBehaviour {
 
 
 			// Get the url
-			string		aUrl		= (mUseDevServer ? BASE_URL_DEV : BASE_URL) + PICTURE_QUERY_URL + "?email=" + UserManager.Instance.UserData.Email;
+			string		aUrl		= (mUseDevServer ? BASE_URL_DEV : BASE_URL) + PICTURE_QUERY_URL + "?email=" + Uri.EscapeDataString (UserManager.Instance.UserData.Email);
 
 
 			// Init our query in GET
@@ -496,11 +496,9 @@ public class NetworkManager : MonoBehaviour {
 			
 
 							// Post data
-			string		aPostData				= "email=" + aLoginInfo.mEmail;
-						// Values are joined without URL encoding, so an '&' or '=' in the email or
-						// password splits the form fields.
-						aPostData				+= "&password=" + aLoginInfo.mPassword;
-			// ASCII turns every non-ASCII character into '?'.
+			string		aPostData				= "email=" + Uri.EscapeDataString (aLoginInfo.mEmail);
+						// Values are URL encoded, so the body is ASCII whatever they hold.
+						aPostData				+= "&password=" + Uri.EscapeDataString (aLoginInfo.mPassword);
 			byte[]		aPostBytes				= Encoding.ASCII.GetBytes (aPostData);
 	
 						// Get the url
@@ -890,7 +888,7 @@ public class NetworkManager : MonoBehaviour {
 		if (Application.internetReachability != NetworkReachability.NotReachable) {				
 
 						// Post data
-			string		aPostData				= "password=" + aActivateUserInfo.mNewPassword;
+			string		aPostData				= "password=" + Uri.EscapeDataString (aActivateUserInfo.mNewPassword);
 			byte[]		aPostBytes				= Encoding.ASCII.GetBytes (aPostData);
 	
 						// Get the url
@@ -912,12 +910,18 @@ public class NetworkManager : MonoBehaviour {
 			
 						// Check if request resulted in exception: bad URL, socket error, timeout, etc			
 			if (aQuery.exception != null) {
-				// No response is read here, so the status in the event is the one from the
-				// previous request.
 				aError	= aQuery.exception.Message;
 
 							// Feedback
 				Debug.LogError (aError);
+			}
+
+			// Request finished, without exceptions: an HTTP error status fails it too
+			else {
+				mStatus								= aQuery.response.status;
+				if (mStatus >= 400) {
+					aError		= LocalizationManager.GetString (EString.str_network_error);
+				}
 			}
 		}
 		
@@ -970,7 +974,7 @@ public class NetworkManager : MonoBehaviour {
 		if (Application.internetReachability != NetworkReachability.NotReachable) {			
 
 						// Get the url
-			string		aUrl		= (mUseDevServer ? BASE_URL_DEV : BASE_URL) + QUERY_USER_URL + "?email=" + UserManager.Instance.UserData.Email;
+			string		aUrl		= (mUseDevServer ? BASE_URL_DEV : BASE_URL) + QUERY_USER_URL + "?email=" + Uri.EscapeDataString (UserManager.Instance.UserData.Email);
 
 	
 						// Init our query in GET
@@ -1188,12 +1192,18 @@ public class NetworkManager : MonoBehaviour {
 			
 			// Check if request resulted in exception: bad URL, socket error, timeout, etc			
 			if (aQuery.exception != null) {
-				// Only transport exceptions are reported; an HTTP error status still comes back
-				// with a null error.
 				aError	= aQuery.exception.Message;
 
 				// Feedback
 				Debug.LogError (aError);
+			}
+
+			// Request finished, without exceptions: an HTTP error status fails it too
+			else {
+				mStatus								= aQuery.response.status;
+				if (mStatus >= 400) {
+					aError		= LocalizationManager.GetString (EString.str_network_error);
+				}
 			}
 
 		}
@@ -1242,7 +1252,7 @@ public class NetworkManager : MonoBehaviour {
 		// Make sure we have network access
 		if (Application.internetReachability != NetworkReachability.NotReachable) {
 								// Post data
-			string		aPostData				= "password=" + aPasswordInfo.mNewPassword;
+			string		aPostData				= "password=" + Uri.EscapeDataString (aPasswordInfo.mNewPassword);
 			byte[]		aPostBytes				= Encoding.ASCII.GetBytes (aPostData);
 	
 						// Get the url
@@ -1266,6 +1276,14 @@ public class NetworkManager : MonoBehaviour {
 
 				// Feedback
 				Debug.LogError (aError);
+			}
+
+			// Request finished, without exceptions: an HTTP error status fails it too
+			else {
+				mStatus								= aQuery.response.status;
+				if (mStatus >= 400) {
+					aError		= LocalizationManager.GetString (EString.str_network_error);
+				}
 			}
 
 		}
@@ -1311,9 +1329,8 @@ public class NetworkManager : MonoBehaviour {
 		UserManager.Instance.UserData.PostalCode					= (string) aDescriptionConnection["postalCode"];
 		UserManager.Instance.UserData.PicturesAuthorization			= (bool) aDescriptionConnection["usePicturesAuthorization"];
 		UserManager.Instance.UserData.DateCreated					= (long) aResultDictionary["dateCreated"];		
-		// DateActivated is filled from "dateCreated", so both fields end up holding the same
-		// value.
-		UserManager.Instance.UserData.DateActivated					= (long) aResultDictionary["dateCreated"];		
+		// Null until the account is activated.
+		UserManager.Instance.UserData.DateActivated					= (long?) aResultDictionary["dateActivated"];		
 	}
 
 	/// <summary>

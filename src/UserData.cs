@@ -17,7 +17,7 @@ public class UserData
 	public string Password { get; set; }
 	public bool Activated { get; set; }
 	public long DateCreated { get; set; }
-	public long DateActivated { get; set; }
+	public long? DateActivated { get; set; }
 	
 	// Profile
 	public string FirstName { get; set; }

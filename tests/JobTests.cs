@@ -38,6 +38,7 @@ public class JobTests
 		Assert.Contains("== MAIN (MainMenuManager)", view);
 		Assert.Contains("mLblName: Alice", view);
 		Assert.True(UserManager.Instance.LoggedIn);
+		Assert.Equal((long)TestApp.Server.FindUser("alice@example.com")["dateActivated"], UserManager.Instance.UserData.DateActivated);
 	}
 
 	[Fact]
@@ -157,6 +158,11 @@ public class JobTests
 		Assert.Equal("Lyon", (string)TestApp.Server.FindUser(email)["profile"]["province"]);
 		Assert.Equal("F", (string)TestApp.Server.FindUser(email)["profile"]["gender"]);
 		Assert.Contains("== MAIN", TestApp.Login(email, "pass1"));
+
+		view = TestApp.Run("click Settings", "click Account", "type Email bob@example.com", "click Confirm");
+
+		Assert.Contains("mLblTitle: Could not save the changes", view);
+		Assert.Equal(email, UserManager.Instance.UserData.Email);
 	}
 
 	[Fact]
@@ -174,10 +180,14 @@ public class JobTests
 		string email = TestApp.NewEmail();
 		TestApp.CreateActivatedUser(email, "first");
 
-		string view = TestApp.Run("click Back", "click Password", "type Email " + email, "type Password second", "click Confirm");
+		string view = TestApp.Run("click Back", "click Password", "type Email " + email, "type Password sé&cond", "click Confirm");
 
 		Assert.Contains("mLblMessage: Your account has been updated.", view);
-		Assert.Contains("== MAIN", TestApp.Login(email, "second"));
+		// The change password token is spent, so the server refuses it now.
+		TestApp.Run("click Ok");
+		NetworkManager.Instance.ChangePassword(new NetworkManager.PasswordInfo("third"));
+		Assert.Contains("mLblTitle: Could not save the changes", TestApp.Run("wait 2"));
+		Assert.Contains("== MAIN", TestApp.Login(email, "sé&cond"));
 	}
 
 	[Fact]
@@ -197,11 +207,15 @@ public class JobTests
 	{
 		string email = TestApp.NewEmail();
 
-		string view = TestApp.CreateActivatedUser(email, "opensesame");
+		string view = TestApp.CreateActivatedUser(email, "open&sésame=1");
 
 		Assert.Contains("mLblMessage: The account is now active.", view);
 		Assert.True((bool)TestApp.Server.FindUser(email)["activated"]);
-		Assert.Contains("== MAIN", TestApp.Login(email, "opensesame"));
+		// The activation token is spent, so the server refuses it now.
+		TestApp.Run("click Ok");
+		NetworkManager.Instance.ActivateUser(new NetworkManager.ActivateUserInfo("other"));
+		Assert.Contains("mLblTitle: Activation failed", TestApp.Run("wait 2"));
+		Assert.Contains("== MAIN", TestApp.Login(email, "open&sésame=1"));
 	}
 
 	[Fact]
