@@ -429,29 +429,29 @@ public class NetworkManager : MonoBehaviour {
 
 
 		// deserialize according to results
-		List<object>			aResultDictionary		= Json.Deserialize (aData) as List<object>;
+		List<object>			aResultList		= Json.Deserialize (aData) as List<object>;
 
 		// Initalize the list
 		List<PictureData>		aPictures		= new List<PictureData> ();
 
 		// Go through the lsit
-		for (int i = 0; i < aResultDictionary.Count; ++i) {
+		for (int i = 0; i < aResultList.Count; ++i) {
 				
 
 							// Create descriptor dictionnary
-			Dictionary<string, object>		aDescriptionConnection			= aResultDictionary[i] as Dictionary<string,object>;
+			Dictionary<string, object>		aPictureDictionary			= aResultList[i] as Dictionary<string,object>;
 
 				// Create data
 			PictureData						aPicture						= new PictureData ();
 			// MiniJSON gives integer numbers as long, so these casts hold only while the server
 			// sends whole numbers.
-			aPicture.Id														= ((long) aDescriptionConnection["id"]);
-			aPicture.BlobKey												= ((string) aDescriptionConnection["blobKey"]);
-			aPicture.ServingUrl 											= ((string) aDescriptionConnection["servingUrl"]);
-			aPicture.Name													= ((string) aDescriptionConnection["name"]);
-			aPicture.TimeStamp												= ((long) aDescriptionConnection["timestamp"]);
-			aPicture.Identifier												= ((string) aDescriptionConnection["identifier"]);
-			aPicture.Owner													= ((string) aDescriptionConnection["owner"]);
+			aPicture.Id														= ((long) aPictureDictionary["id"]);
+			aPicture.BlobKey												= ((string) aPictureDictionary["blobKey"]);
+			aPicture.ServingUrl 											= ((string) aPictureDictionary["servingUrl"]);
+			aPicture.Name													= ((string) aPictureDictionary["name"]);
+			aPicture.TimeStamp												= ((long) aPictureDictionary["timestamp"]);
+			aPicture.Identifier												= ((string) aPictureDictionary["identifier"]);
+			aPicture.Owner													= ((string) aPictureDictionary["owner"]);
 
 				// Add to the list
 			aPictures.Add (aPicture); 
@@ -1318,16 +1318,16 @@ public class NetworkManager : MonoBehaviour {
 
 		
 			// Set profile informations
-		Dictionary<string, object>			aDescriptionConnection					= (Dictionary<string, object>) aResultDictionary["profile"];																	
-		UserManager.Instance.UserData.FirstName						= (string) aDescriptionConnection["firstName"];
-		UserManager.Instance.UserData.LastName						= (string) aDescriptionConnection["lastName"];
-		UserManager.Instance.UserData.Gender						= (string) aDescriptionConnection["gender"];
-		UserManager.Instance.UserData.Address						= (string) aDescriptionConnection["address"];
+		Dictionary<string, object>			aProfileDictionary					= (Dictionary<string, object>) aResultDictionary["profile"];																	
+		UserManager.Instance.UserData.FirstName						= (string) aProfileDictionary["firstName"];
+		UserManager.Instance.UserData.LastName						= (string) aProfileDictionary["lastName"];
+		UserManager.Instance.UserData.Gender						= (string) aProfileDictionary["gender"];
+		UserManager.Instance.UserData.Address						= (string) aProfileDictionary["address"];
 		// The server's "province" field holds the app's City, matching the key
 		// CreateUserDataDictionary sends.
-		UserManager.Instance.UserData.City							= (string) aDescriptionConnection["province"];
-		UserManager.Instance.UserData.PostalCode					= (string) aDescriptionConnection["postalCode"];
-		UserManager.Instance.UserData.PicturesAuthorization			= (bool) aDescriptionConnection["usePicturesAuthorization"];
+		UserManager.Instance.UserData.City							= (string) aProfileDictionary["province"];
+		UserManager.Instance.UserData.PostalCode					= (string) aProfileDictionary["postalCode"];
+		UserManager.Instance.UserData.PicturesAuthorization			= (bool) aProfileDictionary["usePicturesAuthorization"];
 		UserManager.Instance.UserData.DateCreated					= (long) aResultDictionary["dateCreated"];		
 		// Null until the account is activated.
 		UserManager.Instance.UserData.DateActivated					= (long?) aResultDictionary["dateActivated"];		
