@@ -203,8 +203,7 @@ public class SocialManager : MonoBehaviour
 	void OnInstagramPostFail(CEvent aCEvent)
 	{
 		UIManager.Instance.CloseCurrentPopover();
-		int code = (int)aCEvent.data;
-		InstaErrorCode aCode = (InstaErrorCode)code;
+		InstaErrorCode aCode = (InstaErrorCode)(int)aCEvent.data;
 		Debug.Log("Social - Instagram post fail!: " + aCode.ToString());
 		
 		if (aCode == InstaErrorCode.NO_APPLICATION_INSTALLED) 
