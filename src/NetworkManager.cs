@@ -690,7 +690,7 @@ public class NetworkManager : MonoBehaviour {
 
 						// Go back to string
 			string		aPostData				= Json.Serialize (aDictionary);
-			// The JSON is encoded as ASCII, so accented profile text becomes '?'.
+			// The serializer escapes non-ASCII characters, so the JSON is ASCII.
 			byte[]		aPostBytes				= Encoding.ASCII.GetBytes (aPostData);
 	
 						// Get the url
