@@ -7,9 +7,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// One test a job of the app, run through its console as a user runs it.
+/// One test for each thing the app does, run through its console as a user runs it.
 /// </summary>
-public class JobTests
+public class FeatureTests
 {
 	[Fact]
 	public void BootsIntoLoginInTheDeviceLanguage()
