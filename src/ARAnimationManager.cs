@@ -86,20 +86,16 @@ public class ARAnimationManager : Manager
 		case ECharacterType.TALTATOR:
 			// Random.Range with ints excludes the upper bound, giving 0 to 19, formatted as two
 			// digits, e.g. 7 becomes "str_ar_animation_taltator_07".
-			int rand1 = Random.Range(0, NUM_SENTENCES);
-			mLblMessage.text = LocalizationManager.GetString("str_ar_animation_taltator_" + rand1.ToString("d2"));
+			mLblMessage.text = LocalizationManager.GetString("str_ar_animation_taltator_" + Random.Range(0, NUM_SENTENCES).ToString("d2"));
 			break;
 		case ECharacterType.CARGO:
-			int rand2 = Random.Range(0, NUM_SENTENCES);
-			mLblMessage.text = LocalizationManager.GetString("str_ar_animation_cargo_" + rand2.ToString("d2"));
+			mLblMessage.text = LocalizationManager.GetString("str_ar_animation_cargo_" + Random.Range(0, NUM_SENTENCES).ToString("d2"));
 			break;
 		case ECharacterType.ROGER:
-			int rand3 = Random.Range(0, NUM_SENTENCES);
-			mLblMessage.text = LocalizationManager.GetString("str_ar_animation_roger_" + rand3.ToString("d2"));
+			mLblMessage.text = LocalizationManager.GetString("str_ar_animation_roger_" + Random.Range(0, NUM_SENTENCES).ToString("d2"));
 			break;
 		case ECharacterType.ROSIE:
-			int rand4 = Random.Range(0, NUM_SENTENCES);
-			mLblMessage.text = LocalizationManager.GetString("str_ar_animation_rosie_" + rand4.ToString("d2"));
+			mLblMessage.text = LocalizationManager.GetString("str_ar_animation_rosie_" + Random.Range(0, NUM_SENTENCES).ToString("d2"));
 			break;
 		}
 		
