@@ -231,8 +231,8 @@ public class FeatureTests
 	[Fact]
 	public void DisplaySizeSetsTheSlideAndTheARContentTakesTheDevice()
 	{
-		Assert.Equal(1080f, DisplaySize.Instance.Width);
 		TestApp.Start();
+		Assert.Equal(1080f, DisplaySize.Instance.Width);
 		UIManager.Instance.Load(EScreenType.DEBUG, ETransitionType.HORIZONTAL);
 		Assert.Equal(1080f, TestApp.Screen<DebugMenuManager>(EScreenType.DEBUG).transform.localPosition.x);
 		TestApp.Run("click Back");

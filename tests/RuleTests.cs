@@ -127,6 +127,7 @@ public class RuleTests
 	[Fact]
 	public void DebugButtonIsHiddenWithoutTheSetting()
 	{
+		TestApp.Start();
 		DebugManager.Instance.mShowDebug = false;
 		try
 		{
